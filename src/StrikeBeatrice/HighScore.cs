@@ -47,12 +47,12 @@ namespace StrikeBeatrice
                 IsIsolatedStorageEnabled = true;
                 using (IsolatedStorageFile userStore = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    using (IsolatedStorageFileStream userStream = new IsolatedStorageFileStream(_fileName, FileMode.Open, userStore))
+                    using (IsolatedStorageFileStream userStream = new IsolatedStorageFileStream(_fileName, FileMode.OpenOrCreate, userStore))
                     {
                         using (StreamReader reader = new StreamReader(userStream))
                         {
                             string score = reader.ReadLine();
-                            // An empty file gives a null line and falls back to the default.
+                            // A new or empty file gives a null line and falls back to the default.
                             if (score != null)
                             {
                                 _highestScore = score;
