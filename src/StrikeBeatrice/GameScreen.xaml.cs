@@ -470,6 +470,7 @@ namespace StrikeBeatrice
                         gameStatus = GameStatus.Hit;
 
                         score += 10;
+                        CanvasBaloon.Opacity = 0;
 
                     }
 
@@ -546,8 +547,9 @@ namespace StrikeBeatrice
                         r2.Score = this.score;
 
                         // The stored high score is text with thousands separators, such as
-                        // "2,000", so it is parsed with AllowThousands.
-                        uint s = uint.Parse(HighScore._highestScore, System.Globalization.NumberStyles.AllowThousands);
+                        // "2,000", so it is parsed with AllowThousands in the invariant culture it
+                        // is written in.
+                        uint s = uint.Parse(HighScore._highestScore, System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture);
                         if (score > s)
                         {
                             // Written back in the same "N0" invariant form so the next parse reads
