@@ -3,6 +3,26 @@ using System.Windows;
 
 namespace GameHelper.Collisions
 {
+    //ヒットの形の基底
+    public class Collision
+    {
+        public GameHelper.Model.Object Owner;
+        /// <summary>
+        /// Offset of the shape from its owner's position.
+        /// </summary>
+        public Point position;
+        public bool IsToCheck = true;
+        /// <summary>
+        /// The next shape of the same owner; IsHit follows the chain.
+        /// </summary>
+        public Collision next;
+
+        public Collision(GameHelper.Model.Object owner)
+        {
+            Owner = owner;
+        }
+    }
+
     //ヒットの形の種類分
     public class CollisionSegment : Collision
     {
