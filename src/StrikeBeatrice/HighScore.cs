@@ -68,7 +68,7 @@ namespace StrikeBeatrice
             catch
             {
                 IsIsolatedStorageEnabled = false;
-                _highestScore = DefaultValue;
+                _highestScore = dummy;
             }
             return _highestScore;
         }

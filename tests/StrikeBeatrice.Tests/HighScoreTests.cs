@@ -1,4 +1,5 @@
 using System.Globalization;
+using System.IO.IsolatedStorage;
 using System.Net;
 using System.Net.Sockets;
 using System.Windows.Interop;
@@ -27,6 +28,9 @@ namespace StrikeBeatrice.Tests
             HighScore._highestScore = null;
 
             Assert.Equal("3,000", HighScore.ReadHighScore());
+            // Kept in isolated storage, not only in memory, so it lasts beyond this run.
+            using IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication();
+            Assert.True(store.FileExists(HighScore._fileName));
         }
 
         [Fact]
