@@ -626,7 +626,7 @@ namespace StrikeBeatrice
 
         #region サウンド
         /// <summary>
-        /// Sound streams are opened once when the control loads; Play reuses the same stream each
+        /// Sound streams are opened once when the control loads; Play copies the same stream each
         /// time.
         /// </summary>
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
@@ -684,7 +684,12 @@ namespace StrikeBeatrice
             // it ends.
             MediaElement media = new MediaElement();
             media.Volume = 0.3;
-            media.SetSource(se);
+            // Each play reads its own copy from the start, so a replay or an overlapping play of
+            // the same sound is not left with the end of a stream another one has read.
+            byte[] sound = new byte[se.Length];
+            se.Position = 0;
+            se.Read(sound, 0, sound.Length);
+            media.SetSource(new MemoryStream(sound));
             media.MediaEnded += new RoutedEventHandler(me_MediaEnded);
 
             this.LayoutRoot.Children.Add(media);
