@@ -106,7 +106,7 @@ namespace StrikeBeatrice
         /// Opacity step of the balloon, 0..10; it also indexes ScoreTable, so it must stay at or
         /// below 9 when scoring.
         /// </summary>
-        private int FaidingLevel;
+        private int FadingLevel;
         private uint HitNum;
         private int Stage = 4;
         private int lifenum = 3;
@@ -210,7 +210,7 @@ namespace StrikeBeatrice
             status = Status.Start;
         }
 
-        private void ToBeGamimg()
+        private void ToBeGaming()
         {
             substatus = 0;
             status = Status.Gaming;
@@ -393,25 +393,25 @@ namespace StrikeBeatrice
                         }
 
                         FadingCount = 0;
-                        FaidingLevel = 0;
+                        FadingLevel = 0;
                     }
 
                     FadingCount++;
                     if (FadingCount == StepNum[Level])
                     {
-                        FaidingLevel++;
+                        FadingLevel++;
                         FadingCount = 0;
                     }
 
                     // Integer steps are divided by 10 so opacity goes 0.0, 0.1 .. 1.0.
-                    CanvasBaloon.Opacity = (FaidingLevel / 10d);
+                    CanvasBaloon.Opacity = (FadingLevel / 10d);
 
-                    // At full opacity FaidingLevel is pulled back to 9, so a click on this same
+                    // At full opacity FadingLevel is pulled back to 9, so a click on this same
                     // frame indexes ScoreTable[9] and not past its end.
-                    if (FaidingLevel == 10)
+                    if (FadingLevel == 10)
                     {
                         gameStatus = GameStatus.Done;
-                        this.FaidingLevel = 9;
+                        this.FadingLevel = 9;
                     }
 
                     // A click during the fade scores by how far it had faded: step 0 gives 5000,
@@ -420,8 +420,8 @@ namespace StrikeBeatrice
                     {
                         gameStatus = GameStatus.CleanHit;
 
-                        score += ScoreTable[this.FaidingLevel];
-                        AddScoreText.Text = string.Format("+{0}", ScoreTable[this.FaidingLevel]);
+                        score += ScoreTable[this.FadingLevel];
+                        AddScoreText.Text = string.Format("+{0}", ScoreTable[this.FadingLevel]);
 
                         CanvasBaloon.Opacity = 0;
                     }
@@ -453,7 +453,7 @@ namespace StrikeBeatrice
                     {
 
                         FadingCount = 0;
-                        FaidingLevel = 0;
+                        FadingLevel = 0;
                     }
 
                     FadingCount++;
@@ -575,7 +575,7 @@ namespace StrikeBeatrice
                         substatus++;
                         if (substatus == 60)
                         {
-                            ToBeGamimg();
+                            ToBeGaming();
                         }
                     }
                 }
