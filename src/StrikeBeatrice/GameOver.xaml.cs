@@ -24,7 +24,7 @@ namespace StrikeBeatrice
             {
                 score = value;
                 // The score is shown with thousands separators, matching the main screen.
-                ScoreText.Text = ScoreText.Text = string.Format("{0}", score.ToString("N0", System.Globalization.CultureInfo.InvariantCulture));
+                ScoreText.Text = score.ToString("N0", System.Globalization.CultureInfo.InvariantCulture);
             }
         }
 
@@ -41,8 +41,7 @@ namespace StrikeBeatrice
         private void UserControl_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             PageSwitcher switcher = this.Parent as PageSwitcher;
-            Title r2 = new Title();
-            switcher.Navigate(r2);
+            switcher.Navigate(new Title());
 
         }
 
@@ -51,8 +50,7 @@ namespace StrikeBeatrice
         {
 
             PageSwitcher switcher = this.Parent as PageSwitcher;
-            Title r2 = new Title();
-            switcher.Navigate(r2);
+            switcher.Navigate(new Title());
         }
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)

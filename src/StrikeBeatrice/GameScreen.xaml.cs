@@ -242,7 +242,6 @@ namespace StrikeBeatrice
                 isClick = true;
             }
 
-            GameStatus newGameStatus;
             GameStatus crntStatus = gameStatus;
 
             switch (crntStatus)
@@ -536,32 +535,32 @@ namespace StrikeBeatrice
                         CompositionTarget.Rendering -= new EventHandler(CompositionTarget_Rendering);
 
                         PageSwitcher switcher = this.Parent as PageSwitcher;
-                        GameOver r2 = new GameOver(switcher);
+                        GameOver gameOver = new GameOver(switcher);
                         // 100 or more Done-phase hits change the game-over picture.
                         if (HitNum >= 100)
                         {
                              dieReason = DieReason.over100;
                         }
-                        r2.dieReason = this.dieReason;
+                        gameOver.dieReason = this.dieReason;
                         
-                        r2.Score = this.score;
+                        gameOver.Score = this.score;
 
                         // The stored high score is text with thousands separators, such as
                         // "2,000", so it is parsed with AllowThousands in the invariant culture it
                         // is written in.
-                        uint s = uint.Parse(HighScore._highestScore, System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture);
-                        if (score > s)
+                        uint highestScore = uint.Parse(HighScore._highestScore, System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture);
+                        if (score > highestScore)
                         {
                             // Written back in the same "N0" invariant form so the next parse reads
                             // it.
-                            HighScore._highestScore = string.Format("{0}", score.ToString("N0", System.Globalization.CultureInfo.InvariantCulture));
+                            HighScore._highestScore = score.ToString("N0", System.Globalization.CultureInfo.InvariantCulture);
                             HighScore.WriteOutHighScore();
 
-                            r2.IsNewHighScore = true;
+                            gameOver.IsNewHighScore = true;
                         }
 
 
-                        switcher.Navigate(r2);
+                        switcher.Navigate(gameOver);
                     }
                 }
                 else
@@ -580,7 +579,7 @@ namespace StrikeBeatrice
                     }
                 }
             }
-            ScoreText.Text = string.Format("{0}", score.ToString("N0", System.Globalization.CultureInfo.InvariantCulture));
+            ScoreText.Text = score.ToString("N0", System.Globalization.CultureInfo.InvariantCulture);
         }
 
         public void AddForeground(UserControl usercontrol)

@@ -15,8 +15,7 @@ namespace StrikeBeatrice
         private void UserControl_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             PageSwitcher switcher = this.Parent as PageSwitcher;
-            GameScreen r2 = new GameScreen(switcher);
-            switcher.Navigate(r2);
+            switcher.Navigate(new GameScreen(switcher));
         }
     }
 }
