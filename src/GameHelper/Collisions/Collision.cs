@@ -42,18 +42,18 @@ namespace GameHelper.Collisions
             ed = new Point();
 
             //角度的な
-            double left = Math.Cos(angle);
-            double right = Math.Sin(angle);
+            double cos = Math.Cos(angle);
+            double sin = Math.Sin(angle);
             //半分の長さ
             double hLength = length / 2;
 
 
-            st.X = this.Owner.position.X + (left * hLength);
-            st.Y = this.Owner.position.Y + (right * hLength);
+            st.X = this.Owner.position.X + (cos * hLength);
+            st.Y = this.Owner.position.Y + (sin * hLength);
 
 
-            ed.X = Owner.position.X - (left * hLength);
-            ed.Y = Owner.position.Y - (right * hLength);
+            ed.X = Owner.position.X - (cos * hLength);
+            ed.Y = Owner.position.Y - (sin * hLength);
 
         }
     }
@@ -207,20 +207,20 @@ namespace GameHelper.Collisions
             double px = segSt.X - cirX;
             double py = segSt.Y - cirY;
 
-            double distanceForSqrt = vx * vx + vy * vy;
+            double lengthSquared = vx * vx + vy * vy;
 
             // A zero-length segment is treated as a single point.
-            if (distanceForSqrt == 0)
+            if (lengthSquared == 0)
             {
                 distance = Math.Sqrt(px * px + py * py);
             }
             else
             {
-                double forSqrt = vx * px + vy * py;
+                double dot = vx * px + vy * py;
 
                 // Projection parameter clamped to 0..1 keeps the closest point on the segment
                 // rather than on its infinite line.
-                double t = -(forSqrt / distanceForSqrt);
+                double t = -(dot / lengthSquared);
                 if (t < 0)
                 {
                     t = 0;
@@ -230,10 +230,10 @@ namespace GameHelper.Collisions
                     t = 1;
                 }
 
-                double diffx = t * vx + segSt.X;
-                double diffy = t * vy + segSt.Y;
+                double nearestX = t * vx + segSt.X;
+                double nearestY = t * vy + segSt.Y;
 
-                distance = Math.Sqrt((diffx - cirX) * (diffx - cirX) + (diffy - cirY) * (diffy - cirY));
+                distance = Math.Sqrt((nearestX - cirX) * (nearestX - cirX) + (nearestY - cirY) * (nearestY - cirY));
 
             }
 
