@@ -72,7 +72,7 @@ namespace StrikeBeatrice
             //ハイスコアがあればハイスコアを登録するように促す
             if (IsNewHighScore)
             {
-                this.HighScoreControl.Visibility = System.Windows.Visibility.Visible;
+                this.HighScoreControl.Visibility = Visibility.Visible;
                 this.HighScoreControl.Score = this.score.ToString();
             }
         }
